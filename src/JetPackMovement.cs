@@ -88,16 +88,19 @@ public class JetPackMovement : MonoBehaviour {
     }
 
     public void RemoveResource(GameObject incomingObj) {
+        // The amount goes at the rock's own index, so the two lists stay in step.
+        currentResourceAmounts.RemoveAt(currentResources.IndexOf(incomingObj));
         currentResources.Remove(incomingObj);
-        // Removes the first equal amount, not the entry for this object, so with equal amounts the
-        // lists can get out of step.
-        currentResourceAmounts.Remove(incomingObj.GetComponent<InventoryRockSelection>().fuel);
         fuelTime -= incomingObj.GetComponent<InventoryRockSelection>().fuel;
         packStrength -= myHouse.resourceTypes[incomingObj.GetComponent<InventoryRockSelection>().type];
     }
 
     IEnumerator UseFuel() {
         //CONSUME
+        // The chain ends quietly once the last rock has run out.
+        if(currentResources.Count == 0) {
+            yield break;
+        }
         int lowest = 10000;
         int index = 0;
         for(int i = 0; i < currentResources.Count; i++) {
@@ -107,8 +110,6 @@ public class JetPackMovement : MonoBehaviour {
             }
         }
 
-        // Throws if the list is empty, which happens when the last rock runs out while Space is
-        // still held.
         currentResourceAmounts[index]--;
         currentResources[index].GetComponent<InventoryRockSelection>().LoseFuel();
         if(currentResourceAmounts[index] <= 0) {
