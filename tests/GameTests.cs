@@ -221,18 +221,33 @@ public class GameTests {
     }
 
     [Fact]
-    public void Clouds_circle_cursor_follows_the_mouse_player_wears_a_skin_and_the_title_goes_when_out_of_view() {
+    public void Clouds_circle_at_their_height() {
         Transform cloud = Object.FindObjectsOfType<CloudMovement>()[0].transform;
-        Play("0.1 500,400");
         Vector3 start = cloud.position;
-        Vector3 cursor = Camera.main.WorldToScreenPoint(Object.FindObjectsOfType<FollowMoues>()[0].transform.position);
-        Assert.Equal((500, 400), ((int)Math.Round(cursor.x), (int)Math.Round(cursor.y)));
-        Assert.Contains(Scene.player.GetComponent<MeshRenderer>().material.color, Scene.player.GetComponent<SkinColors>().skins);
-        Assert.NotEmpty(Object.FindObjectsOfType<StartScreen>());
-        Play("1 Mouse_X=1");
-        Assert.Empty(Object.FindObjectsOfType<StartScreen>());
+        Play("1");
         Assert.NotEqual(start, cloud.position);
         Near(start.x * start.x + start.z * start.z, cloud.position.x * cloud.position.x + cloud.position.z * cloud.position.z);
         Near(start.y, cloud.position.y);
+    }
+
+    [Fact]
+    public void The_cursor_object_follows_the_mouse() {
+        Play("0.1 500,400");
+        Vector3 cursor = Camera.main.WorldToScreenPoint(Object.FindObjectsOfType<FollowMoues>()[0].transform.position);
+        Assert.Equal((500, 400), ((int)Math.Round(cursor.x), (int)Math.Round(cursor.y)));
+    }
+
+    [Fact]
+    public void The_player_wears_one_of_its_skins() {
+        Play("0.1");
+        Assert.Contains(Scene.player.GetComponent<MeshRenderer>().material.color, Scene.player.GetComponent<SkinColors>().skins);
+    }
+
+    [Fact]
+    public void Start_screen_objects_go_once_they_leave_the_view() {
+        Play("0.1");
+        Assert.NotEmpty(Object.FindObjectsOfType<StartScreen>());
+        Play("1 Mouse_X=1");
+        Assert.Empty(Object.FindObjectsOfType<StartScreen>());
     }
 }
