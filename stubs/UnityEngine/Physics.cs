@@ -31,10 +31,9 @@ namespace UnityEngine {
 
         /// <summary>Slab test in the box's own space; a ray that starts inside does not hit.</summary>
         internal override bool Cast(Vector3 origin, Vector3 direction, out float distance) {
-            Quaternion inverse = Quaternion.Inverse(transform.rotation);
-            Vector3 s = transform.lossyScale, unscale = new Vector3(1 / s.x, 1 / s.y, 1 / s.z);
-            Vector3 o = Transform.Scale(inverse * (origin - transform.position), unscale) - center;
-            Vector3 d = Transform.Scale(inverse * direction, unscale);
+            Vector3 o = transform.InverseTransformPoint(origin);
+            Vector3 d = transform.InverseTransformPoint(origin + direction) - o;
+            o -= center;
             float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { size.x / 2, size.y / 2, size.z / 2 };
             float near = 0, far = float.MaxValue;
             distance = 0;
