@@ -13,9 +13,11 @@ public static class Scene {
     public static GameObject player;
     public static Text[] texts;
 
+    // Assets, read once and kept across level loads as Unity keeps them.
+    static readonly TextAsset[] shapes = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Shapes"), "*.txt").OrderBy(f => f)
+        .Select(f => new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
+
     public static void Build() {
-        TextAsset[] shapes = Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Shapes"), "*.txt").OrderBy(f => f)
-            .Select(f => new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();
         TextAsset[] Pool(string kind) => shapes.Where(s => s.name.StartsWith(kind)).ToArray();
 
         GameObject prefabs = Obj("Prefabs", Vector3.zero);
