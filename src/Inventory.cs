@@ -46,8 +46,10 @@ public class Inventory : MonoBehaviour {
             }
             //Close inventory
             else if(inventoryOpen) {
-                // Closing destroys every displayed piece; unplaced ones are rebuilt from the lists
-                // on next open.
+                // Closing stops a display still being built and destroys every displayed piece;
+                // unplaced ones are rebuilt from the lists on next open.
+                StopCoroutine("DisplayInventory");
+                StopCoroutine("RockGeneration");
                 CloseInventory();
                 inventoryOpen = false;
             }
@@ -81,7 +83,8 @@ public class Inventory : MonoBehaviour {
         float yOffset = 0;
         float storeX = grandma.transform.position.x;
         float storeZ = grandma.transform.position.z;
-        foreach(TextAsset tA in inventoryContents) {
+        // A copy, since pieces grabbed back or placed change the contents while this runs.
+        foreach(TextAsset tA in inventoryContents.ToArray()) {
 
             // Three pieces per row: after the third, the anchor returns to the left edge, 0.5
             // lower.
@@ -106,14 +109,22 @@ public class Inventory : MonoBehaviour {
     }
 
     void CloseInventory() {
-        // Fuels are rebuilt from what remains under inventoryObj, then fCounter restarts for the
-        // next display.
+        // Contents and fuels are rebuilt from what remains under inventoryObj, in its order, then
+        // the contents not displayed and as many fuels from the end of the list; fCounter restarts
+        // for the next display.
+        List<TextAsset> notDisplayed = inventoryContents;
+        List<int> oldFuels = fuels;
+        inventoryContents = new List<TextAsset>();
         fuels = new List<int>();
         fCounter = 0;
         foreach(Transform child in inventoryObj.transform) {
+            inventoryContents.Add(child.GetComponent<InventoryRockSelection>().myShape);
+            notDisplayed.Remove(child.GetComponent<InventoryRockSelection>().myShape);
             fuels.Add(child.GetComponent<InventoryRockSelection>().fuel);
             Destroy(child.gameObject);
         }
+        inventoryContents.AddRange(notDisplayed);
+        fuels.AddRange(oldFuels.GetRange(oldFuels.Count - notDisplayed.Count, notDisplayed.Count));
     }
 
     IEnumerator RockGeneration(TextAsset incomingRock) {
@@ -146,9 +157,10 @@ public class Inventory : MonoBehaviour {
             for(int x = 0; x < myLevel[0].Length; x++) {
                 switch(myLevel[y][x]) {
                     case sRock:
-                        GameObject nRock = (GameObject)Instantiate(rockPrefab, new Vector3(grandma.transform.position.x + x,
-                                                                                            grandma.transform.position.y - y,
-                                                                                            grandma.transform.position.z), Quaternion.identity);
+                        // Placed from the piece itself, which stays put while the anchor moves on.
+                        GameObject nRock = (GameObject)Instantiate(rockPrefab, new Vector3(momma.transform.position.x + x,
+                                                                                            momma.transform.position.y - y,
+                                                                                            momma.transform.position.z), Quaternion.identity);
                         nRock.transform.parent = momma.transform;
 
                         // One box collider per cube, centred on it and slightly deeper, so the

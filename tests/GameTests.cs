@@ -101,6 +101,34 @@ public class GameTests {
     }
 
     [Fact]
+    public void Closing_while_the_pieces_are_built_or_after_collecting_with_the_inventory_open_keeps_every_rock() {
+        Play("0.5", "0.1 Mouse0", "2.5", "0.1 Mouse0", "2.5", "0.02 E", "0.02", "0.02 E", "0.5");
+        Assert.Empty(Object.FindObjectsOfType<InventoryRockSelection>());
+        Play("0.5 E", "0.05 Mouse0 " + FirstPiece, "0.05", "0.1 E", "0.05", "0.5 E");
+        Assert.Equal(new[] { 4, 4, 4 }, Object.FindObjectsOfType<InventoryRockSelection>().Select(p => p.fuel));
+    }
+
+    [Fact]
+    public void A_piece_grabbed_back_while_the_pieces_are_built_keeps_the_rest_and_their_fuels() {
+        PlaceFirstRock(1);
+        Play("2.3 Horizontal=-1", "1", "0.1 Mouse0", "2.5", "0.1 Mouse0", "0.02 E", "0.02 Mouse0 " + GridTopLeft, "0.5 Mouse0 300,450", "0.1 300,450");
+        Assert.Equal(3, Object.FindObjectsOfType<InventoryRockSelection>().Length);
+        Play("0.1 E", "0.05", "0.5 E");
+        Assert.Equal(new[] { ("GroundResource", 4), ("GroundResource", 4), ("TreeResource", 8) },
+            Object.FindObjectsOfType<InventoryRockSelection>().Select(p => (p.type, p.fuel)).OrderBy(p => p.fuel));
+    }
+
+    [Fact]
+    public void A_tall_piece_keeps_its_shape_at_a_low_frame_rate() {
+        WalkTo(3);
+        Play("0.1 Mouse0", "0.02 E");
+        Host.Frame(0.05f);
+        Host.Frame(0.05f);
+        Transform piece = Object.FindObjectsOfType<InventoryRockSelection>()[0].transform;
+        Assert.Equal(new[] { (0.0, 0.0), (1, 0), (0, -1), (1, -1) }, piece.Cast<Transform>().Select(c => (Math.Round(c.localPosition.x, 2), Math.Round(c.localPosition.y, 2))));
+    }
+
+    [Fact]
     public void A_piece_dropped_on_the_grid_fuels_the_pack_and_taking_it_out_unfuels_it() {
         Play("0.5", "0.1 Mouse0", "0.5 E");
         Drag(FirstPiece, GridTopLeft);
