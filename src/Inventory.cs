@@ -184,13 +184,10 @@ public class Inventory : MonoBehaviour {
     }
 
     string[][] ReadFile(string file) {
-        string text = file;
-        string[] lines = Regex.Split(text, "\r\n");
-        int rows = lines.Length;
-        string[][] valueArray = new string[rows][];
+        string[] lines = Regex.Split(file, "\r\n");
+        string[][] valueArray = new string[lines.Length][];
         for(int i = 0; i < lines.Length; i++) {
-            string[] temp = Regex.Split(lines[i], " ");
-            valueArray[i] = temp;
+            valueArray[i] = Regex.Split(lines[i], " ");
         }
         return valueArray;
     }
