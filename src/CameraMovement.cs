@@ -57,7 +57,7 @@ public class CameraMovement : MonoBehaviour {
             // Mouse Y moves the anchor up or down, so the camera height follows the mouse.
             camPosObj.transform.Translate(new Vector3(0, -Input.GetAxis("Mouse Y") * (vSpeed * Time.deltaTime), 0));
 
-            Vector3 targetPos = new Vector3(camPosObj.position.x, camPosObj.position.y, camPosObj.position.z);
+            Vector3 targetPos = camPosObj.position;
 
             // Movement stops while inSpace is set, which both death coroutines set.
             transform.position = Vector3.Lerp(transform.position, targetPos, mSpeed * Time.deltaTime);

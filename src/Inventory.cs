@@ -128,7 +128,7 @@ public class Inventory : MonoBehaviour {
     }
 
     IEnumerator RockGeneration(TextAsset incomingRock) {
-        GameObject momma = (GameObject)Instantiate(rockSelector, new Vector3(grandma.transform.position.x, grandma.transform.position.y, grandma.transform.position.z), Quaternion.identity);
+        GameObject momma = (GameObject)Instantiate(rockSelector, grandma.transform.position, Quaternion.identity);
         momma.transform.parent = inventoryObj.transform;
         momma.GetComponent<InventoryRockSelection>().myShape = incomingRock;
 

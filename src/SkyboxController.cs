@@ -51,7 +51,7 @@ public class SkyboxController : MonoBehaviour
         {
             rigBod.constraints = RigidbodyConstraints.None;
             rigBod.useGravity = false;
-            rigBod.velocity = new Vector3(0, 0, 0);
+            rigBod.velocity = Vector3.zero;
             rigBod.AddTorque(new Vector3(0.2f, 0.05f, 0.1f), ForceMode.Impulse);
             jetPack.inSpace = true;
             if (!ending)
